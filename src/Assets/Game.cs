@@ -12,6 +12,14 @@ public class Game : MonoBehaviour {
     [SerializeField]
     DualWorldController dualWorldController;
 
+    /// <summary>
+    /// Once per frame.
+    /// </summary>
+    void Update() {
+        if (Input.GetButtonDown("Reset")) {
+            Reset();
+        }
+    }
     void Reset() {
         lass.Reset();
         dualWorldController.Reset();
