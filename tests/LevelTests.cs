@@ -234,6 +234,11 @@ public class LevelTests {
         Assert.Equal(new[] { 0f, 0f }, new[] { Tracks[0].volume, Tracks[1].volume });
         Level.Play("mute");
         Assert.Equal(new[] { 0f, 1f }, new[] { Tracks[0].volume, Tracks[1].volume });
+
+        // Muted during the crossfade, it stays silent
+        Level.Play("flip 30");
+        Level.Play("mute 60");
+        Assert.Equal(new[] { 0f, 0f }, new[] { Tracks[0].volume, Tracks[1].volume });
     }
 
     [Fact]
@@ -250,5 +255,16 @@ public class LevelTests {
         Level.Play("70");
         AssertAtStart();
         Assert.Equal(1.3f, DualWorldController.FlipDuration, 3);
+
+        // Before a flip's halfway and during the camera's pan, the flip, the turn and the pan stop
+        Level.Play("flip 10");
+        Level.Play("reset 70");
+        Assert.True(DualWorldController.InRightWorld);
+        AssertShown(level.rightLedge, true);
+        Assert.Equal(0f, CameraTransform.rotation.eulerAngles.y, 1);
+        Level.Play("right 130");
+        Level.Play("40");
+        Level.Play("reset 40");
+        AssertNear(new Vector3(0f, 2f), CameraTransform.position);
     }
 }

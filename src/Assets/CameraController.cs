@@ -44,6 +44,8 @@ public class CameraController : MonoBehaviour {
     /// Reset this instance.
     /// </summary>
     public void Reset() {
+        StopCoroutine("Respawn");
+        StopCoroutine("FlipCoroutine");
         transform.position = startPos;
         transform.rotation = Quaternion.identity;
         respawnInProgress = false;

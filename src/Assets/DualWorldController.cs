@@ -31,6 +31,7 @@ public class DualWorldController : MonoBehaviour {
         leftWorldParticles.SetActive(false);
     }
     public void Reset() {
+        StopCoroutine("Flip");
         FlipDuration = flipDurationAtStart;
         if (!InRightWorld) {
             InRightWorld = true;

@@ -70,6 +70,7 @@ public class MusicController : MonoBehaviour {
             rightWorldSource.volume = DualWorldController.InRightWorld ? 1 : 0;
             leftWorldSource.volume = 1 - rightWorldSource.volume;
         } else {
+            StopCoroutine("SwapMusicTracks");
             rightWorldSource.volume = 0f;
             leftWorldSource.volume = 0f;
         }

@@ -170,7 +170,13 @@ public class MonoBehaviour : Behaviour {
     /// </summary>
     public Coroutine StartCoroutine(string methodName, object value = null) {
         MethodInfo method = GetType().GetMethod(methodName, Scene.Members);
-        return Scene.StartCoroutine((IEnumerator)method.Invoke(this, value == null ? null : new[] { value }));
+        return Scene.StartCoroutine((IEnumerator)method.Invoke(this, value == null ? null : new[] { value }), this, methodName);
+    }
+    /// <summary>
+    /// Stops the coroutines that this behaviour started by that name.
+    /// </summary>
+    public void StopCoroutine(string methodName) {
+        Scene.StopCoroutines(this, methodName);
     }
     /// <summary>
     /// Calls the method of that name, private or public, if the class has one.

@@ -65,12 +65,15 @@ public static class Scene {
             behaviour.Send(message, arg);
         }
     }
-    internal static Coroutine StartCoroutine(IEnumerator routine) {
-        Coroutine coroutine = new Coroutine { routine = routine };
+    internal static Coroutine StartCoroutine(IEnumerator routine, MonoBehaviour owner, string name) {
+        Coroutine coroutine = new Coroutine { routine = routine, owner = owner, name = name };
         if (Next(coroutine)) {
             coroutines.Add(coroutine);
         }
         return coroutine;
+    }
+    internal static void StopCoroutines(MonoBehaviour owner, string name) {
+        coroutines.RemoveAll(coroutine => coroutine.owner == owner && coroutine.name == name);
     }
     /// <summary>
     /// Runs the coroutine to its next yield and says when it goes on; false when it has ended.
@@ -97,6 +100,8 @@ public class Coroutine {
 
     internal IEnumerator routine;
     internal Func<bool> ready;
+    internal MonoBehaviour owner;
+    internal string name;
 }
 
 public class WaitForSeconds {
